@@ -6,14 +6,6 @@ using System.Text.RegularExpressions;
 
 namespace EmailFinder
 {
-    public class ProxyItem
-    {
-        public string domain;
-        public string port;
-        public string user;
-        public string password;
-    }
-
     /// <summary>
     /// App.xaml 的交互逻辑
     /// </summary>

@@ -147,6 +147,8 @@ namespace EmailFinderApp
             body.Controls.Add(lblLimits);
 
             this.Controls.Add(body);
+            // Docked last, the body fills what the header leaves instead of lying under it.
+            body.BringToFront();
         }
 
         private void UpdateStatusLabel()
