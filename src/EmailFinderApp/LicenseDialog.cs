@@ -36,7 +36,7 @@ namespace EmailFinderApp
 
             Panel body = new Panel { Dock = DockStyle.Fill, Padding = new Padding(24, 16, 24, 16) };
 
-            lblStatus = new Label { Dock = DockStyle.Top, Height = 36, Font = new Font("Segoe UI", 10f, FontStyle.Bold), TextAlign = ContentAlignment.MiddleLeft };
+            lblStatus = new Label { Dock = DockStyle.Top, Height = 36, UseMnemonic = false, Font = new Font("Segoe UI", 10f, FontStyle.Bold), TextAlign = ContentAlignment.MiddleLeft };
             UpdateStatusLabel();
             body.Controls.Add(lblStatus);
 
