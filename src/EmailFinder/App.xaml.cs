@@ -112,7 +112,7 @@ namespace EmailFinder
 
                     foreach (string s in excludeWithName)
                     {
-                        string ptrn = "^" + s.Replace(".", "\\.").Replace("*", ".*").Replace("?", ".") + "$";
+                        string ptrn = "^" + Regex.Escape(s).Replace("\\*", ".*").Replace("\\?", ".") + "$";
                         if (Regex.IsMatch(name, ptrn, RegexOptions.IgnoreCase))
                         {
                             return true;
@@ -121,7 +121,7 @@ namespace EmailFinder
 
                     foreach (string s in excludeWithDomain)
                     {
-                        string ptrn = "^" + s.Replace(".", "\\.").Replace("*", ".*").Replace("?", ".") + "$";
+                        string ptrn = "^" + Regex.Escape(s).Replace("\\*", ".*").Replace("\\?", ".") + "$";
                         if (Regex.IsMatch(domain, ptrn, RegexOptions.IgnoreCase))
                         {
                             return true;
