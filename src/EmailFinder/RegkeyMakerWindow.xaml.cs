@@ -133,7 +133,7 @@ namespace EmailFinder
                 // Reported before the cancel check, so the percentage counts the key about to be
                 // made; float math is truncated, e.g. with N = 3, i = 0 gives 33, and the last
                 // pass always gives 100.
-                worker.ReportProgress((int)(((float)(i + 1) / (float)N) * 100), win);
+                worker.ReportProgress((int)(((float)(i + 1) / N) * 100), win);
                 // e1.Cancel is left false, so RunWorkerCompleted can read Result and shows the
                 // keys made before the cancel.
                 if (worker.CancellationPending)
