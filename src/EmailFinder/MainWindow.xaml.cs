@@ -20,9 +20,8 @@ namespace EmailFinder
             InitializeComponent();
             App.Lang.ReplaceWindowStrings(this);
 
-            string title = string.Format("v{0} ({1})", Assembly.GetExecutingAssembly().GetName().Version.ToString(),
+            bottomInfo.Text = string.Format("v{0} ({1})", Assembly.GetExecutingAssembly().GetName().Version.ToString(),
                 App.Registration.IsRegistered ? App.Lang["Registered"] : App.Lang["Unregistered"]);
-            bottomInfo.Text = title;
 
             if (App.Registration.IsRegistered)
             {
